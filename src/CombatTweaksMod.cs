@@ -168,12 +168,12 @@ namespace CombatTweaks
         {
             bool ult_charged = __this->mio.slash.berserker.ult_charged._value;
             bool consume_ult_next_frame = __this->mio.slash.berserker.consume_ult_next_frame;
-            bool slash_charged = __this->mio.slash.active._value;
+            bool slash_active = __this->mio.slash.active._value;
             
             // If we are in wildcat (ult), and stop slashing, but the game is telling us to cancel wildcat
             // Except damage can also call this
             // So we should instead cancel the stopping condition if it shouldn't, fixing this entirely
-            if ((wildcat_cancel_fix?.Value ?? false) && !slash_charged && ult_charged && consume_ult_next_frame)
+            if ((wildcat_cancel_fix?.Value ?? false) && !slash_active && ult_charged && consume_ult_next_frame)
             {
                 // As a prefix this clears the flag before the game's own fixed update can act on
                 // it. It repeats every frame while the condition holds.
