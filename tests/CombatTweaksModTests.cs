@@ -36,23 +36,22 @@ namespace CombatTweaks.Tests
         {
             Mio mio = new() { attack_upgrades = 5 };
             Mio.Slash.Attack attack = new();
-            var d = game.mio.compute_slash_damage(&mio, &attack);
-            return (d.@base, d.upgrade, d.modifier);
+            return Parts(game.mio.compute_slash_damage(&mio, &attack));
         }
 
         private static (float, float, float) HookSlash(bool perfect)
         {
             Mio mio = new() { attack_upgrades = 5 };
-            var d = game.mio.compute_hook_slash_damage(&mio, perfect);
-            return (d.@base, d.upgrade, d.modifier);
+            return Parts(game.mio.compute_hook_slash_damage(&mio, perfect));
         }
 
         private static (float, float, float) Compute(Mio.Slash.Attack_damage atk, int upgrades = 5)
         {
             Mio mio = new() { attack_upgrades = upgrades };
-            var d = game.mio.mio_compute_damage(&mio, atk);
-            return (d.@base, d.upgrade, d.modifier);
+            return Parts(game.mio.mio_compute_damage(&mio, atk));
         }
+
+        private static (float, float, float) Parts(Damage d) => (d.@base, d.upgrade, d.modifier);
 
         // A hit in wildcat, then one frame: is wildcat still on?
         private static bool WildcatAfterHit(bool slashing)
